@@ -1,0 +1,30 @@
+namespace SolvaLin.Exceptions.Logica
+{
+	public static class LError
+	{
+		#region Metodos Estaticos
+
+		public static SolvaLin.Exceptions.Entidades.EError CrearError()
+		{
+			SolvaLin.Exceptions.Entidades.EError error = new SolvaLin.Exceptions.Entidades.EError();
+			return error;			
+		}
+		/// <summary>
+		/// Referrer (VistaOrigen) is not passed on, so it reaches only the email and not the
+		/// database.
+		/// </summary>
+		public static void Insert(SolvaLin.Exceptions.Entidades.EError error)
+		{
+			SolvaLin.Exceptions.Datos.DError.Insert(
+				(int)error.Nivel,
+				error.NombreUsuario,
+				error.Fecha,
+				error.Vista,
+				error.Clase,
+				error.Metodo,
+				error.Mensaje,
+				error.StackTrace);
+		}
+		#endregion
+	}
+}
