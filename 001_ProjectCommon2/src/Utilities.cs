@@ -271,7 +271,10 @@ namespace ProjectCommon2
                 return null;
             }
 
-            textToConvert = textToConvert.ToLower();
+            // With ignoreAllUppers, words that are all upper case keep their case.
+            textToConvert = ignoreAllUppers
+                ? Regex.Replace(textToConvert, "[a-zA-Z]*[a-z][a-zA-Z]*", word => word.Value.ToLower())
+                : textToConvert.ToLower();
             StringBuilder convertedString = new StringBuilder(textToConvert);
             Regex reg;
             Match mtch;

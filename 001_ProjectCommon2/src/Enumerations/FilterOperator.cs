@@ -1,0 +1,9 @@
+namespace ProjectCommon2.Enumerations
+{
+    public enum FilterOperator
+    {
+        And,
+        Or,
+        Nor
+    }
+}

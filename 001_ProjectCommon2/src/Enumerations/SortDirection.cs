@@ -1,0 +1,8 @@
+namespace ProjectCommon2.Enumerations
+{
+    public enum SortDirection
+    {
+        Ascending,
+        Descending
+    }
+}
