@@ -25,11 +25,13 @@ namespace SolvaLin.Global
 				message.Body = body;
 				message.IsBodyHtml = isHtml;
 
-				SmtpClient client = new SmtpClient();
-				client.Host = smtp;
-				if (!String.IsNullOrEmpty(userName))
-					client.Credentials = new NetworkCredential(userName, passWord);
-				client.Send(message);
+				using (SmtpClient client = new SmtpClient())
+				{
+					client.Host = smtp;
+					if (!String.IsNullOrEmpty(userName))
+						client.Credentials = new NetworkCredential(userName, passWord);
+					client.Send(message);
+				}
 			}
 		}
 		#endregion
