@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Data;
 using System.Reflection;
 using System.Xml;
@@ -61,7 +62,7 @@ namespace ProjectCommon2
             {
                 className = mb.DeclaringType.Name;
             }
-            finally { }
+            catch { }
 
             string methodName
                 = "Unknown";
@@ -201,7 +202,9 @@ namespace ProjectCommon2
             DataTable collectionTable = new DataTable();
             
             foreach (PropertyInfo pItem in entityType.GetProperties()) {
-                collectionTable.Columns.Add(new DataColumn(pItem.Name, pItem.PropertyType));
+                // A DataColumn takes no Nullable type: a nullable property gets a column of its
+                // underlying type, and its null values go in as DBNull.
+                collectionTable.Columns.Add(new DataColumn(pItem.Name, Nullable.GetUnderlyingType(pItem.PropertyType) ?? pItem.PropertyType));
             }
 
             DataRow dr;
@@ -210,7 +213,7 @@ namespace ProjectCommon2
             foreach (ICustomEntity row in (entitiesCollection as System.Collections.Generic.IEnumerable<ICustomEntity>)) {
                 dr = collectionTable.NewRow();
                 foreach (PropertyInfo pItem in entityType.GetProperties()) {
-                    dr[pItem.Name] = pItem.GetValue(row, null);
+                    dr[pItem.Name] = pItem.GetValue(row, null) ?? DBNull.Value;
                 }
                 collectionTable.Rows.Add(dr);
             }
@@ -240,7 +243,8 @@ namespace ProjectCommon2
                     string itemValue = xItem.InnerText;
                     try
                     {
-                        pItem.SetValue(entity, itemValue, null);
+                        // The text is converted back to the property's type, as EntityToXml wrote it.
+                        pItem.SetValue(entity, TypeDescriptor.GetConverter(pItem.PropertyType).ConvertFromString(itemValue), null);
                     }
                     catch {}
                 }

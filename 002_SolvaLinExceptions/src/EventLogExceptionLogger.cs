@@ -40,11 +40,9 @@ namespace SolvaLin.Exceptions
 					strBuilder.Append("\t<USUARIO>" + ex.LoggedUser + "</USUARIO>");
 				}
 
-				// Format "d" keeps only the short date, so the time of day is dropped from this
-				// entry.
 				if (ex.ErrorDateTime != DateTime.MinValue)
 				{
-					strBuilder.Append("\t<HORAFECHA>" + ex.ErrorDateTime.ToString("d") + "</HORAFECHA>");
+					strBuilder.Append("\t<HORAFECHA>" + ex.ErrorDateTime.ToString() + "</HORAFECHA>");
 				}
 
 				strBuilder.Append("\t<CLASEMETODO>");

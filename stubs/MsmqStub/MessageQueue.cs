@@ -59,11 +59,22 @@ namespace System.Messaging
             return machineName == "." || String.Equals(machineName, Environment.MachineName, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// Keeps a copy of the message, its body written by the message's formatter.
+        /// </summary>
         public void Send(object obj, string label)
         {
+            Message message = (Message)obj;
+            if (message.Body != null)
+            {
+                if (message.Formatter == null)
+                    throw new InvalidOperationException("No formatter is set to write the message body.");
+
+                message.Formatter.Write(message, message.Body);
+            }
             lock (m_Messages)
             {
-                m_Messages.Add((Message)obj);
+                m_Messages.Add(message.Copy());
             }
         }
 
@@ -71,7 +82,7 @@ namespace System.Messaging
         {
             lock (m_Messages)
             {
-                return m_Messages.ToArray();
+                return m_Messages.Select(message => message.Copy()).ToArray();
             }
         }
 
@@ -80,6 +91,9 @@ namespace System.Messaging
         /// </summary>
         public Message ReceiveByCorrelationId(string correlationId)
         {
+            if (correlationId == null)
+                throw new ArgumentNullException("correlationId");
+
             lock (m_Messages)
             {
                 Message message = m_Messages.FirstOrDefault(item => item.CorrelationId == correlationId);
@@ -87,7 +101,7 @@ namespace System.Messaging
                     throw new InvalidOperationException("No message with correlation id " + correlationId + " is in the queue.");
 
                 m_Messages.Remove(message);
-                return message;
+                return message.Copy();
             }
         }
     }

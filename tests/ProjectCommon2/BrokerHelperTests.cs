@@ -39,20 +39,25 @@ namespace ProofsAndAlgorithms.Tests.ProjectCommon2
             {
                 new KeyValuePair<string, object>("Id", 7), new KeyValuePair<string, object>("Item", "pen")
             };
-            ContextMessageHeader header = new ContextMessageHeader();
+            List<KeyValuePair<string, object>> refund = new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("Id", 8) };
 
-            BrokerHelper.PutMessage("OrderService", "Save", order, header);
-            BrokerHelper.CustomMessage message = BrokerHelper.GetMessages().Single();
+            BrokerHelper.PutMessage("OrderService", "Save", order, new ContextMessageHeader());
+            BrokerHelper.PutMessage("OrderService", "Save", refund, new ContextMessageHeader());
+            List<BrokerHelper.CustomMessage> messages = BrokerHelper.GetMessages();
+            BrokerHelper.CustomMessage message = messages[0];
 
-            Assert.Equal(new object[] { "OrderService", "Save", order, header },
-                new object[] { message.ServiceReference, message.MethodName, message.Collection, message.Header });
+            Assert.Equal(2, messages.Count);
+            Assert.Equal(new object[] { "OrderService", "Save", order }, new object[] { message.ServiceReference, message.MethodName, message.Collection });
+            Assert.IsType<ContextMessageHeader>(message.Header);
             OrderServiceClient client = new OrderServiceClient();
             BrokerHelper.ProcessMessage(message, client);
-            Assert.Same(order, client.Saved);
+            Assert.Equal(order, client.Saved);
             Assert.Throws<ArgumentNullException>(() => BrokerHelper.ProcessMessage(null, client));
             message.MethodName = "Delete";
             Assert.Throws<Exception>(() => BrokerHelper.ProcessMessage(message, client));
 
+            BrokerHelper.RemoveMessage(messages[1]);
+            Assert.Equal(order, BrokerHelper.GetMessages().Single().Collection);
             BrokerHelper.RemoveMessage(message);
             Assert.Empty(BrokerHelper.GetMessages());
         }

@@ -5,7 +5,7 @@ using ProjectCommon2.Interfaces;
 namespace ProofsAndAlgorithms.Tests.ProjectCommon2
 {
     /// <summary>
-    /// The caller's entity. Its bool? members are explicit, since a DataColumn takes no Nullable type.
+    /// The caller's entity. Its bool? members are explicit, so that only its data makes columns.
     /// </summary>
     public class Person : ICustomEntity
     {

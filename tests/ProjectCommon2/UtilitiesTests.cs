@@ -29,6 +29,7 @@ namespace ProofsAndAlgorithms.Tests.ProjectCommon2
 
             Assert.Equal("Ana", copy.Name);
             Assert.Equal("Lima", copy.City);
+            Assert.Equal(30, copy.Age);
         }
 
         [Fact]
@@ -40,6 +41,10 @@ namespace ProofsAndAlgorithms.Tests.ProjectCommon2
 
             Assert.Equal(new[] { "Name", "City", "Age", "IsMarkedToDelete" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal(new object[] { "Bob", "Quito", 25, false }, table.Rows[1].ItemArray);
+
+            DataTable audited = Utilities.EntityCollectionToDataTable(new EntityCollection<AuditedPerson>(Person.Table("Cid", "Lima", 41)));
+            Assert.Equal(typeof(DateTime), audited.Columns["CreatedOn"].DataType);
+            Assert.Equal(DBNull.Value, audited.Rows[0]["CreatedOn"]);
         }
 
         [Fact]

@@ -43,6 +43,7 @@ namespace ProofsAndAlgorithms.Tests.SolvaLinExceptions
             using (SmtpServer smtp = new SmtpServer())
             {
                 SolvaLinException ex = ThrownAndCaught(ErrorLevel.Error);
+                ex.Referrer = "/inicio.aspx?desde=1&hasta=2";
                 string inner = ex.InnerException.Message;
 
                 ex.Log();
@@ -57,7 +58,7 @@ namespace ProofsAndAlgorithms.Tests.SolvaLinExceptions
                 Assert.Contains("To: soporte@solvalin.test", mail);
                 Assert.Contains("Subject: Error: Ventas | ana", mail);
                 Assert.Contains("text/html", mail);
-                Assert.Contains("Referrer: /inicio.aspx", mail);
+                Assert.Contains("Referrer: /inicio.aspx?desde=1&amp;hasta=2", mail);
                 Assert.Contains("Class: " + typeof(SolvaLinExceptionTests).FullName, mail);
                 Assert.Contains("Message: No se pudo vender. " + inner, mail);
             }

@@ -95,7 +95,12 @@ namespace ProjectCommon2.Helpers
                 , Collection = collection
                 , Header = header
                 , AttemptCount = 0
+                // An id of MSMQ's form, "GUID\number", by which RemoveMessage finds this message.
+                , CorrelationId = Guid.NewGuid().ToString() + "\\0"
+                , Formatter = new BinaryMessageFormatter()
             };
+            // The queue keeps only a message's body, not the subclass, so the values travel in it.
+            message.Body = new object[] { message.ServiceReference, message.MethodName, message.Collection, message.Header, message.AttemptCount };
 
             // Label takes the form "reference|method", e.g. "OrderService|Save".
             string label = string.Format("{0}|{1}", serviceReference, methodName);
@@ -109,10 +114,20 @@ namespace ProjectCommon2.Helpers
 
             foreach(var message in Queue.GetAllMessages())
             {
-                // Messages that come back as plain Message instances are skipped, so subclass
-                // properties must survive the queue round trip for anything to be returned.
-                if (message is CustomMessage)
-                    messages.Add(message as CustomMessage);
+                // Received messages are plain Message instances: the values come back from the
+                // body, and messages whose body PutMessage did not write are skipped.
+                message.Formatter = new BinaryMessageFormatter();
+                object[] values = message.Body as object[];
+                if (values != null)
+                    messages.Add(new CustomMessage()
+                    {
+                        ServiceReference = (string)values[0]
+                        , MethodName = (string)values[1]
+                        , Collection = (List<KeyValuePair<string, object>>)values[2]
+                        , Header = (ContextMessageHeader)values[3]
+                        , AttemptCount = (int)values[4]
+                        , CorrelationId = message.CorrelationId
+                    });
             }
 
             return messages;
@@ -143,8 +158,7 @@ namespace ProjectCommon2.Helpers
 
         public static void RemoveMessage(CustomMessage message)
         {
-            // Receive blocks until a message with this correlation id arrives, so an unknown id
-            // waits indefinitely.
+            // Throws at once when no message with this correlation id is in the queue.
             Queue.ReceiveByCorrelationId(message.CorrelationId);
         }
 

@@ -83,7 +83,11 @@ namespace ProjectCommon2.Helpers
                     using (MemoryStream memoryStream = new MemoryStream(encodedBytes)) {
                         using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read)) {
                             byte[] plainTextBytes = new byte[encodedBytes.Length];
-                            int decryptedByteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+                            int decryptedByteCount = 0;
+                            int readByteCount;
+                            // A read may return fewer bytes than asked for, so read until the stream ends.
+                            while ((readByteCount = cryptoStream.Read(plainTextBytes, decryptedByteCount, plainTextBytes.Length - decryptedByteCount)) > 0)
+                                decryptedByteCount += readByteCount;
 
                             string plainText = Encoding.UTF8.GetString(plainTextBytes, 0, decryptedByteCount);
 

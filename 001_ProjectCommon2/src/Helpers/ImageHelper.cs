@@ -86,8 +86,9 @@ namespace ProjectCommon2.Helpers
 
         public static Bitmap ResizeWithAspectByWidth(byte[] originalBitmap, int desiredWidth)
         {
-            // The intermediate Bitmap and its stream are not disposed here.
-            return ResizeWithAspectByWidth(ConvertByteArrayToBitmap(originalBitmap), desiredWidth);
+            // The intermediate Bitmap is disposed once the resized copy is drawn.
+            using (Bitmap bitmap = ConvertByteArrayToBitmap(originalBitmap))
+                return ResizeWithAspectByWidth(bitmap, desiredWidth);
         }
 
         public static Bitmap ResizeWithAspectByWidth(Image originalBitmap, int desiredWidth)

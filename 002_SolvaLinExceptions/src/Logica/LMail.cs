@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using SolvaLin.Exceptions.Entidades;
 using System.Text;
 using SolvaLin.Global;
@@ -10,8 +11,7 @@ namespace SolvaLin.Exceptions.Logica
 		#region Metodos Estaticos
 
 		/// <summary>
-		/// Builds an HTML mail with the error details; the values are inserted without HTML
-		/// encoding.
+		/// Builds an HTML mail with the error details; the values are HTML encoded.
 		/// </summary>
 		public static EMail CrearMail(EError error, string to, string cc, string bcc, string from, string sistema, string smtp, string userName, string passWord)
 		{
@@ -23,31 +23,31 @@ namespace SolvaLin.Exceptions.Logica
 			mail.Subject = "Error: " + sistema + " | " + error.NombreUsuario;
 			StringBuilder sb = new StringBuilder();
 			sb.Append("<font face=\"Tahoma\" size=\"2\">");
-			sb.Append("An unexpected error has ocurred in the system " + sistema + ".");
+			sb.Append("An unexpected error has ocurred in the system " + WebUtility.HtmlEncode(sistema) + ".");
 			sb.Append("<br />");
 			// Fecha is the local time, unlike the UTC value written to the database.
 			sb.Append("Date: " + error.Fecha.ToString());
 			sb.Append("<br />");
-			sb.Append("User: " + error.NombreUsuario);
+			sb.Append("User: " + WebUtility.HtmlEncode(error.NombreUsuario));
 			sb.Append("<br />");
 			// The referrer line appears only when a value exists; the other lines are always
 			// written, even when empty.
 			if (!String.IsNullOrEmpty(error.VistaOrigen))
 			{
-				sb.Append("Referrer: " + error.VistaOrigen);
+				sb.Append("Referrer: " + WebUtility.HtmlEncode(error.VistaOrigen));
 				sb.Append("<br />");
 			}
-			sb.Append("View: " + error.Vista);
+			sb.Append("View: " + WebUtility.HtmlEncode(error.Vista));
 			sb.Append("<br />");
-			sb.Append("Class: " + error.Clase);
+			sb.Append("Class: " + WebUtility.HtmlEncode(error.Clase));
 			sb.Append("<br />");
-			sb.Append("Method: " + error.Metodo);
+			sb.Append("Method: " + WebUtility.HtmlEncode(error.Metodo));
 			sb.Append("<br />");
 			sb.Append("Level: " + error.Nivel.ToString());
 			sb.Append("<br />");
-			sb.Append("Message: " + error.Mensaje);
+			sb.Append("Message: " + WebUtility.HtmlEncode(error.Mensaje));
 			sb.Append("<br />");
-			sb.Append("Stacktrace: " + error.StackTrace);
+			sb.Append("Stacktrace: " + WebUtility.HtmlEncode(error.StackTrace));
 			sb.Append("</font>");
 			mail.Body = sb.ToString();
 			mail.SMTP = smtp;
