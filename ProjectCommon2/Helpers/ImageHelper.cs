@@ -37,17 +37,17 @@ namespace ProjectCommon2.Helpers
             {
                 // The return after the throw only satisfies the compiler's return path; the null
                 // is not expected to be reached.
-                ExceptionHelper.Throw((Exception)new ArgumentNullException("originalBitmap"));
+                ExceptionHelper.Throw(new ArgumentNullException("originalBitmap"));
                 return null;
             }
             if (desiredWidth < 1)
             {
-                ExceptionHelper.Throw((Exception)new ArgumentOutOfRangeException("desiredWidth", "ResizeWithExact: Pixel count must be 1 or more."));
+                ExceptionHelper.Throw(new ArgumentOutOfRangeException("desiredWidth", "ResizeWithExact: Pixel count must be 1 or more."));
                 return null;
             }
             if (desiredHeight < 1)
             {
-                ExceptionHelper.Throw((Exception)new ArgumentOutOfRangeException("desiredHeight", "ResizeWithExact: Pixel count must be 1 or more."));
+                ExceptionHelper.Throw(new ArgumentOutOfRangeException("desiredHeight", "ResizeWithExact: Pixel count must be 1 or more."));
                 return null;
             }
 
@@ -66,12 +66,12 @@ namespace ProjectCommon2.Helpers
         {
             if (originalBitmap == null)
             {
-                ExceptionHelper.Throw((System.Exception)new System.ArgumentNullException("originalBitmap"));
+                ExceptionHelper.Throw(new ArgumentNullException("originalBitmap"));
                 return null;
             }
             if (desiredHeight < 1)
             {
-                ExceptionHelper.Throw((System.Exception)new System.ArgumentOutOfRangeException("desiredHeight", "ResizeWithExact: Pixel count must be 1 or more."));
+                ExceptionHelper.Throw(new ArgumentOutOfRangeException("desiredHeight", "ResizeWithExact: Pixel count must be 1 or more."));
                 return null;
             }
 
@@ -95,12 +95,12 @@ namespace ProjectCommon2.Helpers
         {
             if (originalBitmap == null)
             {
-                ExceptionHelper.Throw((System.Exception)new System.ArgumentNullException("originalBitmap"));
+                ExceptionHelper.Throw(new ArgumentNullException("originalBitmap"));
                 return null;
             }
             if (desiredWidth < 1)
             {
-                ExceptionHelper.Throw((System.Exception)new System.ArgumentOutOfRangeException("desiredWidth", "ResizeWithExact: Pixel count must be 1 or more."));
+                ExceptionHelper.Throw(new ArgumentOutOfRangeException("desiredWidth", "ResizeWithExact: Pixel count must be 1 or more."));
                 return null;
             }
 
