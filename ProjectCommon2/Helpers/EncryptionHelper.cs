@@ -49,9 +49,9 @@ namespace ProjectCommon2.Helpers
             public static byte[] EncryptToBytes(string value) {
                 byte[] initVectorBytes = Encoding.ASCII.GetBytes(INITVECTOR);
                 byte[] saltBytes = Encoding.ASCII.GetBytes(SALT);
-                byte[] plainTextBtyes = Encoding.UTF8.GetBytes(value);
+                byte[] plainTextBytes = Encoding.UTF8.GetBytes(value);
 
-                PasswordDeriveBytes password = new PasswordDeriveBytes(PASSPHRASE, saltBytes, HASHTYPE, 2);
+                PasswordDeriveBytes password = new PasswordDeriveBytes(PASSPHRASE, saltBytes, HASHTYPE, PWITERATIONS);
                 byte[] keyBytes = password.GetBytes(KEYSIZE / 8);
                 RijndaelManaged symmetricKey = new RijndaelManaged();
                 symmetricKey.Mode = CipherMode.CBC;
@@ -59,7 +59,7 @@ namespace ProjectCommon2.Helpers
                 using (ICryptoTransform encryptor = symmetricKey.CreateEncryptor(keyBytes, initVectorBytes)) {
                     using (MemoryStream memoryStream = new MemoryStream()) {
                         using (CryptoStream cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write)) {
-                            cryptoStream.Write(plainTextBtyes, 0, plainTextBtyes.Length);
+                            cryptoStream.Write(plainTextBytes, 0, plainTextBytes.Length);
                             cryptoStream.FlushFinalBlock();
                         }
 
@@ -72,17 +72,16 @@ namespace ProjectCommon2.Helpers
             public static string DecryptFromBytes(byte[] value) {
                 byte[] initVectorBytes = Encoding.ASCII.GetBytes(INITVECTOR);
                 byte[] saltBytes = Encoding.ASCII.GetBytes(SALT);
-                byte[] encodedBytes = value;
 
-                PasswordDeriveBytes password = new PasswordDeriveBytes(PASSPHRASE, saltBytes, HASHTYPE, 2);
+                PasswordDeriveBytes password = new PasswordDeriveBytes(PASSPHRASE, saltBytes, HASHTYPE, PWITERATIONS);
                 byte[] keyBytes = password.GetBytes(KEYSIZE / 8);
                 RijndaelManaged symmetricKey = new RijndaelManaged();
                 symmetricKey.Mode = CipherMode.CBC;
 
                 using (ICryptoTransform decryptor = symmetricKey.CreateDecryptor(keyBytes, initVectorBytes)) {
-                    using (MemoryStream memoryStream = new MemoryStream(encodedBytes)) {
+                    using (MemoryStream memoryStream = new MemoryStream(value)) {
                         using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read)) {
-                            byte[] plainTextBytes = new byte[encodedBytes.Length];
+                            byte[] plainTextBytes = new byte[value.Length];
                             int decryptedByteCount = 0;
                             int readByteCount;
                             // A read may return fewer bytes than asked for, so read until the stream ends.
