@@ -13,7 +13,7 @@ using System.Collections.Generic;
 namespace ProjectCommon2
 {
     // Sample (from an assembly or class):
-    // Utilties.GetMethodInfo(0)
+    // Utilities.GetMethodInfo(0)
     public static class Utilities
     {
         public static string GetMethodInfo(int stepsBack)
@@ -72,7 +72,7 @@ namespace ProjectCommon2
             }
             catch { }
 
-            string paramaterList
+            string parameterList
                 = String.Empty;
             try
             {
@@ -81,14 +81,11 @@ namespace ProjectCommon2
                 {
                     paramNames.Add(info.Name);
                 }
-                paramaterList = String.Join(", ", paramNames.ToArray());
+                parameterList = String.Join(", ", paramNames.ToArray());
             }
             catch { }
 
-            string info2 = "{0}.{1}({2})";
-            info2 = String.Format(info2, className, methodName, paramaterList);
-
-            return info2;
+            return String.Format("{0}.{1}({2})", className, methodName, parameterList);
         }
 
         #region Data
@@ -368,12 +365,12 @@ namespace ProjectCommon2
 
         public static List<TListType> ArrayToList<TListType>(TListType[] arrayToUse) 
         {
-            List<TListType> foo = new List<TListType>();
-            foreach (TListType bar in arrayToUse)
+            List<TListType> list = new List<TListType>();
+            foreach (TListType item in arrayToUse)
             {
-                foo.Add(bar);
+                list.Add(item);
             }
-            return foo;
+            return list;
         }
 
         #endregion
