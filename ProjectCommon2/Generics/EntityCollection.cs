@@ -101,8 +101,8 @@ namespace ProjectCommon2.Generics
         {
             this.Clear();
 
-            foreach (EntityType rule in entityArray) {
-                this.Add(rule);
+            foreach (EntityType entity in entityArray) {
+                this.Add(entity);
             }
         }
 
@@ -184,8 +184,7 @@ namespace ProjectCommon2.Generics
 
             if (entity.GetType().GetProperty(propertyName) == null)
             {
-                 string errorString = @"Property {0} was not found in {1}";
-                 errorString = String.Format(errorString, propertyName, entity.GetType().ToString());
+                 string errorString = String.Format("Property {0} was not found in {1}", propertyName, entity.GetType().ToString());
                  ExceptionHelper.Throw(new PropertyNotFoundException(errorString));
             }
 
