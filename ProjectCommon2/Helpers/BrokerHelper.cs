@@ -165,7 +165,7 @@ namespace ProjectCommon2.Helpers
         public static object GetValueFromList(List<KeyValuePair<string, object>> collection, string key)
         {
             // Key comparison is case-sensitive; a missing key or a duplicate key both throw.
-            var results = collection.Where(_Value => _Value.Key.Equals(key)).Select(_Value => _Value.Value);
+            var results = collection.Where(pair => pair.Key.Equals(key)).Select(pair => pair.Value);
 
             if (results.Count() == 0)
                 throw new Exception("");
