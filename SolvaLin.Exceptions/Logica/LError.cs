@@ -6,8 +6,7 @@ namespace SolvaLin.Exceptions.Logica
 
 		public static SolvaLin.Exceptions.Entidades.EError CrearError()
 		{
-			SolvaLin.Exceptions.Entidades.EError error = new SolvaLin.Exceptions.Entidades.EError();
-			return error;			
+			return new SolvaLin.Exceptions.Entidades.EError();
 		}
 		/// <summary>
 		/// Referrer (VistaOrigen) is not passed on, so it reaches only the email and not the
